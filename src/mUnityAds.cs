@@ -1,0 +1,7 @@
+using UnityEngine.Advertisements;
+
+public class mUnityAds {
+	public static void ShowAd () {
+		Advertisement.Show();
+	}
+}
