@@ -439,7 +439,7 @@ public class mStage : MonoBehaviour
 		}
     }
 
-    public void OnLeftButton()
+    public void OnRightButton()
     {
 		if (GameState == GameStates.PLAY)
 		{
@@ -460,7 +460,7 @@ public class mStage : MonoBehaviour
 		}
     }
 
-    public void OnRightButton()
+    public void OnLeftButton()
     {
 		if (GameState == GameStates.PLAY)
 		{
@@ -859,6 +859,8 @@ public class mStage : MonoBehaviour
         PlayData.SetLastStep(step);
         isNewBest = PlayData.SetBestStep(step);
         PlayData.IsThisTimeBest = isNewBest;
+        if (isNewBest)
+            mFacebook.SetScores();
         PlayData.AddTotalStep(step);
         RefreshBestStepUI();
         RefreshCurGoldUI();
