@@ -390,7 +390,8 @@ public class UiManager : MonoBehaviour {
 		}
 		else
 		{
-			// SetGameModePlay changes only the game and UI state values.
+			// Time runs again; SetGameModePlay changes only the game and UI state values.
+			Time.timeScale = 1f;
 			SetGameModePlay();
 		}
 	}
