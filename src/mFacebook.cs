@@ -196,8 +196,7 @@ public class mFacebook : MonoBehaviour {
 
 
     void GetFriends () {
-    	// The built friend objects are never added to Friends, so only the list reset and
-    	// InitFriends take effect.
+    	// Each friend is built and added to Friends, then InitFriends places them.
     	FB.API("me/taggable_friends?fields=id,name,first_name,middle_name,last_name,picture.width(300).height(300)", HttpMethod.GET, OnGetFreiends);
     }
 
@@ -228,6 +227,7 @@ public class mFacebook : MonoBehaviour {
     			friend.BestStep = Random.Range(10, 50);
                 string pic = Util.DeserializePictureURLObject(Util.ToDict(score)["picture"]);
                 friend.ImgUrl = pic.ToString();
+                Friends.Add(friend);
     		}
 
     		Stage.SendMessage("InitFriends");
