@@ -116,8 +116,10 @@ public class mBonusStage : MonoBehaviour {
 					OpenParticle.gameObject.SetActive(true);
 					OpenParticle.Play();
 
-					// int Random.Range excludes the upper bound, so the award is 300 to 499.
-					CoinValue = Random.Range(300, 500);
+					// int Random.Range excludes the upper bound, so the award is 300 to 499;
+					// IncreaseCoinValue adds its last coin and shows it.
+					CoinValue = Random.Range(300, 500) - 1;
+					IncreaseCoinValue();
 
 					Invoke("SetPlayFinish", 1.0f);
 				});
