@@ -71,7 +71,12 @@ static class Game
 	/// <summary>Ends the run with the wrong key and lets the game-over panel come up.</summary>
 	public static void Die()
 	{
-		Host.Tap(Host.TurnMarkerUnderPlayer() ? "RightButton" : "LeftButton");
+		WrongKey();
 		Do("wait 2");
+	}
+
+	public static void WrongKey()
+	{
+		Host.Tap(Host.TurnMarkerUnderPlayer() ? "RightButton" : "LeftButton");
 	}
 }

@@ -17,7 +17,7 @@ public class GameOverTests
 		Game.Launch(() => { PlayerPrefs.SetInt("BestStep", 99); PlayData.SetAlphabet(1); });
 		Game.Play();
 		Game.Walk(100);
-		Host.Tap(Host.TurnMarkerUnderPlayer() ? "RightButton" : "LeftButton");
+		Game.WrongKey();
 		Game.Do("wait 1");
 		Assert.Equal("101", Game.Text("GameOverRecordText"));
 		Assert.NotNull(Game.Find("BestTag"));
@@ -117,7 +117,10 @@ public class GameOverTests
 		Game.Launch(() => PlayerPrefs.SetInt("Alphabet", 31));
 		RunAndDie(1);
 		int gold = PlayData.GetGold();
-		Game.Do("tap BonusButton", "wait 4");
+		Game.Do("tap BonusButton", "wait 0.5");
+		Assert.NotEqual(0, Game.Find("BonusBoxDefault").transform.localRotation.eulerAngles.y);
+		Game.Do("wait 3.5");
+		Assert.NotNull(Game.Find("BonusBoxOpen"));
 		int award = int.Parse(Game.Text("BonusCoinValueText"));
 		Assert.InRange(award, 300, 499);
 		Assert.Equal(gold, PlayData.GetGold());

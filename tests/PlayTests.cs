@@ -82,7 +82,10 @@ public class PlayTests
 		Game.Launch(() => PlayerPrefs.SetInt("BestStep", 3));
 		Game.Play();
 		Game.Walk(4);
-		Game.Die();
+		Game.WrongKey();
+		Game.Do("wait 0.2");
+		Assert.NotEqual(new Vector3(0, 0, 0), Game.Find("Main Camera").transform.position);
+		Game.Do("wait 1.8");
 		Assert.Equal(5, PlayData.GetBestStep());
 		Assert.Equal(3, PlayData.GetBestStepLast());
 		Assert.Equal(5, PlayData.GetTotalStep());
