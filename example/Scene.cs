@@ -155,7 +155,7 @@ public static class Scene
 		GameObject uiObject = Make("UiManager");
 		ui = uiObject.AddComponent<UiManager>();
 		uiObject.AddComponent<AudioSource>().clip = new AudioClip { name = "Click" };
-		player.UiManager = ui;
+		player.UiManagerObject = uiObject;
 		GameObject facebookObject = Make("Facebook");
 		mFacebook facebook = facebookObject.AddComponent<mFacebook>();
 		splash.Stage = stage;

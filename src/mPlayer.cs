@@ -7,7 +7,7 @@ using DG.Tweening;
 /// </summary>
 public class mPlayer : MonoBehaviour {
 	public GameObject Stage;
-	public UiManager UiManager;
+	public GameObject UiManagerObject;
 	public bool isLeft;
 	public GameObject CurrentTile;
 
@@ -40,8 +40,9 @@ public class mPlayer : MonoBehaviour {
 	void OnDie (GameObject tile) {
 		transform.rotation = Quaternion.Euler(0, isLeft ? 270 : 0, 0);
 		transform.DOMoveY(transform.position.y - 300, 0.5f).SetEase(Ease.InCirc).OnComplete(() => {
-			UiManager.OnPlayerDie();
-			UiManager.ShowPopupAni(UiManager.PanelGameOver.gameObject);
+			UiManager ui = UiManagerObject.GetComponent<UiManager>();
+			ui.OnPlayerDie();
+			UiManager.ShowPopupAni(ui.PanelGameOver.gameObject);
 		});
 	}
 }

@@ -155,10 +155,7 @@ namespace UnityEngine
 		public string name;
 		internal bool destroyed;
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)(Object)((original as GameObject) ?? ((Component)(Object)original).gameObject).Clone(null);
-		}
+		public static GameObject Instantiate(GameObject original) { return original.Clone(null); }
 
 		public override string ToString() { return name; }
 	}
@@ -273,7 +270,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		public Transform transform { get { return gameObject.transform; } }
 		public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 
@@ -339,7 +335,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string childName) { return children.FirstOrDefault(c => c.name == childName); }
-		public Transform GetChild(int index) { return children[index]; }
 		public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
 	}
 
@@ -475,9 +470,8 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool loop = true;
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Texture : Object
@@ -506,7 +500,7 @@ namespace UnityEngine
 		public Texture2D texture { get { return null; } }
 	}
 
-	public enum KeyCode { None, Escape, LeftArrow, RightArrow }
+	public enum KeyCode { Escape }
 
 	public enum SystemLanguage { English, Korean, Japanese, Chinese, ChineseSimplified, ChineseTraditional }
 
@@ -527,7 +521,6 @@ namespace UnityEngine
 
 		public class LocalUser
 		{
-			public bool authenticated;
 			public void Authenticate(Action<bool> callback)
 			{
 				Debug.Log("(Game Center) sign-in: not signed in");
