@@ -44,7 +44,8 @@ namespace UnityEngine
 			BuildScene();
 			loading = false;
 			foreach (GameObject go in AllObjects().Where(o => o.activeInHierarchy).ToList())
-				go.WakeUp();
+				if (go.activeInHierarchy)
+					go.WakeUp();
 		}
 
 		public static IEnumerable<GameObject> AllObjects()
@@ -59,7 +60,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs the loop for that many seconds of real time at 60 frames a second.</summary>
+		/// <summary>Runs the loop for that many seconds at 60 frames a second.</summary>
 		public static void Run(float seconds)
 		{
 			for (int i = 0; i < Math.Round(seconds * 60) && !QuitRequested; i++)
