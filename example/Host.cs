@@ -85,6 +85,13 @@ public static class Host
 		return GameObject.Find("Player").GetComponent<mPlayer>().CurrentTile.GetComponent<mTile>().IsDirLeft;
 	}
 
+	/// <summary>The shown tile of the path that the object stands on, or null.</summary>
+	public static mTile TileUnder(GameObject standing)
+	{
+		return Engine.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<mTile>())
+			.FirstOrDefault(t => t != null && t.Step > 0 && t.transform.position.Equals(standing.transform.position));
+	}
+
 	static void Show()
 	{
 		var shown = Engine.AllObjects().Where(o => o.activeInHierarchy).ToList();
@@ -97,7 +104,7 @@ public static class Host
 			Console.WriteLine("  " + slider.name + ": " + slider.value + "/" + slider.maxValue);
 		foreach (GameObject friend in shown.Where(o => o.name.StartsWith("Friend_")))
 		{
-			mTile tile = shown.Select(o => o.GetComponent<mTile>()).FirstOrDefault(t => t != null && t.Step > 0 && t.transform.position.Equals(friend.transform.position));
+			mTile tile = TileUnder(friend);
 			Console.WriteLine("  " + friend.name + " stands on " + (tile == null ? "no tile" : "step " + tile.Step));
 		}
 		Console.WriteLine("buttons: " + string.Join(" ", shown.Select(o => o.GetComponent<Button>()).Where(b => b != null)

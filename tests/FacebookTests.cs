@@ -7,8 +7,7 @@ public class FacebookTests
 {
 	static string StandsOn(string friend)
 	{
-		Vector3 at = Game.Find(friend).transform.position;
-		return Engine.AllObjects().Select(o => o.GetComponent<mTile>()).First(t => t != null && t.Step > 0 && t.gameObject.activeInHierarchy && t.transform.position.Equals(at)).Step.ToString();
+		return Host.TileUnder(Game.Find(friend)).Step.ToString();
 	}
 
 	[Fact]
