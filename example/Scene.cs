@@ -122,6 +122,8 @@ public static class Scene
 		GameObject prefabs = Make("Prefabs", null, false);
 		splash.Plates = new[] { Make("BasicPlate", prefabs), Make("TurnPlate", prefabs) };
 		GameObject friendPrefab = Make("Friend", prefabs);
+		// Below the path, so a friend no tile has placed yet stands on no tile.
+		friendPrefab.transform.localPosition = new Vector3(0, -100, 0);
 		Make("Thumb", friendPrefab).AddComponent<SpriteRenderer>().sprite = new Sprite { name = "FriendThumb" };
 		GameObject friendList = Make("FriendList");
 

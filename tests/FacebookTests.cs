@@ -14,7 +14,7 @@ public class FacebookTests
 	public void Login_RewardsTheFirstLoginShowsFriendsOnTheirStepsPostsTheBestAndLogsOut()
 	{
 		Game.Launch();
-		Game.Do("friend 2 Alice 5", "friend 3 Bob 12", "tap DailyOKButton", "tap FacebookLoginButton", "wait 0.2");
+		Game.Do("friend 2 Alice 5", "friend 3 Bob 12", "friend 4 Cy 300", "tap DailyOKButton", "tap FacebookLoginButton", "wait 0.2");
 		Assert.Contains("logged in with public_profile,email,user_friends", Game.Log.ToString());
 		Assert.Contains("publish_actions", AccessToken.CurrentAccessToken.Permissions);
 		Assert.Equal(1200, PlayData.GetGold());
@@ -23,6 +23,7 @@ public class FacebookTests
 		Assert.True(PlayData.GetFacebookLoginState());
 		Assert.Equal("5", StandsOn("Friend_Alice"));
 		Assert.Equal("12", StandsOn("Friend_Bob"));
+		Assert.Null(Host.TileUnder(Game.Find("Friend_Cy")));
 		Assert.Equal("FriendThumb", Game.Find("Friend_Bob").transform.FindChild("Thumb").GetComponent<SpriteRenderer>().sprite.name);
 
 		Game.Do("tap FacebookOKButton", "tap PlayButton");
@@ -34,7 +35,7 @@ public class FacebookTests
 		Assert.Contains("{\"id\":\"1\",\"name\":\"Me\"},\"score\":7}", scores.ToString());
 
 		Game.Do("tap HomeButton", "wait 2");
-		Assert.Equal(new[] { "Alice", "Bob" }, mFacebook.Friends.Select(f => f.Name).OrderBy(n => n));
+		Assert.Equal(new[] { "Alice", "Bob", "Cy" }, mFacebook.Friends.Select(f => f.Name).OrderBy(n => n));
 		Game.Do("tap SettingButton", "tap LogoutButton");
 		Assert.False(FB.IsLoggedIn);
 		Assert.NotNull(Game.Find("FacebookLoginButton"));
