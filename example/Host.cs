@@ -16,7 +16,7 @@ public static class Host
 	public static void Main(string[] args)
 	{
 		if (args.Length > 0)
-			Application.systemLanguage = Enum.Parse<SystemLanguage>(args[0]);
+			Application.systemLanguage = Enum.TryParse(args[0], true, out SystemLanguage language) ? language : SystemLanguage.Unknown;
 		Console.WriteLine(Usage);
 		Engine.BuildScene = Scene.Build;
 		Engine.LoadScene();

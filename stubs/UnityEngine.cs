@@ -503,7 +503,7 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape }
 
-	public enum SystemLanguage { English, Korean, Japanese, Chinese, ChineseSimplified, ChineseTraditional }
+	public enum SystemLanguage { English, Korean, Japanese, Chinese, ChineseSimplified, ChineseTraditional, Unknown }
 
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 

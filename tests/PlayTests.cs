@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +19,10 @@ public class PlayTests
 		Assert.Equal(200, PlayData.GetGold());
 		Assert.Equal("200", Game.Text("TotalGoldText"));
 		Assert.NotNull(Game.Find("FacebookLoginButton"));
+		Console.SetIn(new StringReader("wait 0.1"));
+		Host.Main(new[] { "french" });
+		Application.systemLanguage = SystemLanguage.English;
+		Assert.Contains("(language) en", Game.Log.ToString());
 	}
 
 	[Fact]
