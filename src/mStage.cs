@@ -125,12 +125,12 @@ public class mStage : MonoBehaviour
     {
         AudioPlayer = GetComponent<AudioSource>();
 
-        BONUS_PASSED_LAST_GETTING_POSITION = PlayData.GetBonusPassedLastGettingPosition();
         RefreshTotalGoldUI();
     }
     
     void Awake()
     {
+        BONUS_PASSED_LAST_GETTING_POSITION = PlayData.GetBonusPassedLastGettingPosition();
         SetBonusCondition();
         SetOnAndOff();
         GeneratedFriendStep = new List<int>();
@@ -864,8 +864,9 @@ public class mStage : MonoBehaviour
         PlayData.AddTotalStep(step);
         RefreshBestStepUI();
         RefreshCurGoldUI();
-        // The step count at death becomes the base for the next bonus offset.
-        PlayData.SetBonusPassedLastGettingPosition(step);
+        // The steps taken since the last letter, over all runs, become the base for the next bonus
+        // offset.
+        PlayData.SetBonusPassedLastGettingPosition(BONUS_PASSED_LAST_GETTING_POSITION);
         SendAnalyticsGameOver(step, targetTile.transform.parent.parent.gameObject.name);
         Player.GetComponent<mPlayer>().isLeft = targetTile.GetComponent<mTile>().IsDirLeft;
         Camera.main.SendMessage("ShakeCamera", Player);

@@ -109,6 +109,12 @@ public class GameOverTests
 		Game.Do("wait 12");
 		Assert.True(Game.Find("B").activeSelf);
 		Assert.Equal("60", Game.Text("RunGoldText"));
+
+		// Steps kept from earlier runs bring the next letter sooner: one long overdue comes on step 10.
+		Game.Launch(() => PlayerPrefs.SetInt("BonusPassedLastGettingPosition", 600));
+		Game.Play();
+		Game.Walk(10);
+		Assert.True(PlayData.GetAlphabet()[0]);
 	}
 
 	[Fact]
