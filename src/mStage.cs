@@ -362,8 +362,7 @@ public class mStage : MonoBehaviour
         GameState = GameStates.PLAY;
         RefreshBestStepUI();
 
-        // The gauge ticks every 0.05 s, but the drain scales with Time.deltaTime, so its rate
-        // depends on the frame time, not the tick rate.
+        // The gauge ticks every 0.05 s, and each tick drains 0.05 s worth of the per-second rate.
         InvokeRepeating("SetGaugeOnUpdate", 0.1f, 0.05f);
     }
 
@@ -390,9 +389,9 @@ public class mStage : MonoBehaviour
     {
         if (GameState != GameStates.PLAY)
             return;
-        // Example: at 1500 per second and a 60 fps frame of about 0.0167 s, each tick removes 25
-        // of the 5000 units.
-        gaugeCount -= (int)(ActionGaugeReduceValue * Time.deltaTime);
+        // Example: at 1500 per second, each 0.05 s tick removes 75 of the 5000 units, whatever the
+        // frame rate.
+        gaugeCount -= (int)(ActionGaugeReduceValue * 0.05f);
         ActionGauge.value = gaugeCount;
         if (gaugeCount <= 0)
         {

@@ -47,7 +47,15 @@ public class PlayTests
 		Assert.Equal(1, PlayData.GetPlayCount());
 		Assert.Equal(mStage.GameStates.PLAY, mStage.GameState);
 		Game.Do("wait 1");
-		Assert.InRange(Game.Find("ActionGauge").GetComponent<UnityEngine.UI.Slider>().value, 1, 4999);
+		UnityEngine.UI.Slider gauge = Game.Find("ActionGauge").GetComponent<UnityEngine.UI.Slider>();
+		Assert.InRange(gauge.value, 1, 4999);
+		// The gauge drains as fast at 30 frames a second as at 60.
+		float before = gauge.value;
+		Game.Do("wait 1");
+		float at60 = before - gauge.value;
+		for (int i = 0; i < 30; i++)
+			Engine.Frame(1f / 30f);
+		Assert.InRange(before - at60 - gauge.value, at60 - 75, at60 + 75);
 		Game.Do("wait 10");
 		Assert.Equal(mStage.GameStates.FINISH, mStage.GameState);
 		Assert.NotNull(Game.Find("PanelGameOver"));
