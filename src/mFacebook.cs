@@ -300,16 +300,15 @@ public class mFacebook : MonoBehaviour {
 			friend.ID = user["id"].ToString();
 			friend.Name = user["name"].ToString();
 			friend.BestStep = System.Convert.ToInt32(entry["score"]);
-			MakeFriend(friend);
+			// A friend already shown, from the kept scores or an earlier login, keeps its panel.
+			Transform shown = FriendObjectList.transform.FindChild("Friend_" + friend.Name);
+			if (shown != null) friend.FriendObject = shown.gameObject; else MakeFriend(friend);
 			FriendsReady.Add(friend);
 		}
 
-		// Only the first result becomes Friends; if a cached list exists, the fresh one stays in
-		// FriendsReady.
-		if(Friends == null) {
-			Friends = FriendsReady;
-			Stage.SendMessage("InitFriends");
-		}
+		// The fresh result becomes Friends, replacing a cached list.
+		Friends = FriendsReady;
+		Stage.SendMessage("InitFriends");
     }
 
 

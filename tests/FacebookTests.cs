@@ -53,5 +53,11 @@ public class FacebookTests
 		Game.Do("tap ShopButton", "tap ExitShopButton", "wait 2");
 		Assert.Equal("5", StandsOn("Friend_Alice"));
 		Assert.Equal("Alice", mFacebook.Friends.Single().Name);
+
+		// A fresh fetch over the kept scores: new friends show, nobody is shown twice.
+		Game.Do("friend 2 Alice 5", "friend 3 Bob 12", "tap SettingButton", "tap LogoutButton", "tap FacebookLoginButton", "wait 0.2");
+		Assert.Single(Engine.AllObjects(), o => o.name == "Friend_Alice");
+		Assert.Equal("12", StandsOn("Friend_Bob"));
+		Assert.Equal(new[] { "Alice", "Bob" }, mFacebook.Friends.Select(f => f.Name).OrderBy(n => n));
 	}
 }
