@@ -261,6 +261,7 @@ public class mFacebook : MonoBehaviour {
 				target.transform.localScale = new Vector3(2.6f,2.6f,1f);
             }
         }
+        www.Dispose();
     }
 
 	private static string getDataValueForKey(Dictionary<string, object> dict, string key)

@@ -493,12 +493,13 @@ namespace UnityEngine
 	}
 
 	/// <summary>No network here: every request ends at once with an error.</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public WWW(string url) { error = "no network: " + url; }
 		public bool isDone { get { return true; } }
 		public string error;
 		public Texture2D texture { get { return null; } }
+		public void Dispose() { }
 	}
 
 	public enum KeyCode { Escape }
