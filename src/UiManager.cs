@@ -314,10 +314,10 @@ public class UiManager : MonoBehaviour {
         PlayData.SetKeyTypeIsDirection (false);
 
         LeftButton.transform.FindChild("Image").gameObject.GetComponent<Image>().sprite = SpriteTurn;
-        LeftButton.transform.FindChild("Image").gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(116, 136);
+        LeftButton.transform.FindChild("Image").gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(116, 140);
 
         RightButton.transform.FindChild("Image").gameObject.GetComponent<Image>().sprite = SpriteMove;
-        RightButton.transform.FindChild("Image").gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(112, 96);
+        RightButton.transform.FindChild("Image").gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(116, 101);
     }
 
     public static void ShowPopupAni(GameObject target)
