@@ -8,7 +8,6 @@ public class mLocalization : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		LocManager = LanguageManager.Instance;
-		LocManager = LanguageManager.Instance;
 		// Every Chinese variant, traditional included, maps to the simplified set; any language
 		// not listed falls back to English.
 		switch (Application.systemLanguage)
