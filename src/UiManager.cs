@@ -334,9 +334,7 @@ public class UiManager : MonoBehaviour {
             // GameObject.Find finds active objects only.
             if(target.name.Equals("PanelGameOver")){
             
-                    GameObject _gameObject = GameObject.Find("BonusItem").gameObject;
-
-                    _gameObject.SendMessage("SetStatus");                    
+                    GameObject.Find("BonusItem").SendMessage("SetStatus");
             }                  
         });
     }

@@ -225,8 +225,7 @@ public class mFacebook : MonoBehaviour {
     			friend.Name = entry["name"].ToString();
     			// Placeholder step between 10 and 49, since this endpoint carries no score.
     			friend.BestStep = Random.Range(10, 50);
-                string pic = Util.DeserializePictureURLObject(Util.ToDict(score)["picture"]);
-                friend.ImgUrl = pic.ToString();
+                friend.ImgUrl = Util.DeserializePictureURLObject(Util.ToDict(score)["picture"]);
                 Friends.Add(friend);
     		}
 
@@ -237,7 +236,7 @@ public class mFacebook : MonoBehaviour {
     }
 
     void MakeFriend (cFriend friend) {
-    	GameObject Panel = Instantiate(FriendPrefab) as GameObject;
+    	GameObject Panel = Instantiate(FriendPrefab);
     	Panel.name = "Friend_" + friend.Name;
     	Panel.transform.SetParent(FriendObjectList.transform, false);
 

@@ -161,8 +161,7 @@ public class mGameOver : MonoBehaviour {
 
 		// Looked up by scene name; the screen needs an object named BonusItem to exist when
 		// enabled.
-		GameObject BonusItem = GameObject.Find("BonusItem").gameObject;
-		BonusItem.SendMessage("SetStatus");
+		GameObject.Find("BonusItem").SendMessage("SetStatus");
 
 		int playCount = PlayData.GetPlayCount();
 		// Ad every tenth play after the first, once per component instance; the review prompt runs

@@ -234,8 +234,8 @@ public class mStage : MonoBehaviour
 
     public void SetPlate(GameObject[] Plates)
     {
-        BasicPlate = Plates.GetValue(0) as GameObject;
-        TurnPlate = Plates.GetValue(1) as GameObject;
+        BasicPlate = Plates[0];
+        TurnPlate = Plates[1];
     }
 
     /// <summary>
@@ -368,10 +368,7 @@ public class mStage : MonoBehaviour
 
     string GetChrName()
     {
-        string retStr = string.Empty;
-
-        retStr = Player.GetComponent<CharacterData>().title;
-        return retStr;
+        return Player.GetComponent<CharacterData>().title;
     }
     
     void SendAnalyticsPlayStart()
@@ -649,8 +646,6 @@ public class mStage : MonoBehaviour
             Vector3 prevTileLast = prevLevel_mLevel.Tiles[17].transform.position;
             // 새로운 레벨 첫 타일
             Vector3 thisTileFirst = lvl_mLevel.Tiles[0].transform.position;
-            // 이전 타일 레벨의 마지막 타일과 새로운 레벨의 시작 타일의 거리
-            float dist = Vector3.Distance(prevTileLast, thisTileFirst);
             Vector3 rangeToMove = thisTileFirst;
             rangeToMove.x += colSize;
             rangeToMove.z -= 0;
