@@ -265,9 +265,9 @@ public class mFacebook : MonoBehaviour {
 
 	private static string getDataValueForKey(Dictionary<string, object> dict, string key)
 	{
-	    object strr;
-	    if (dict.TryGetValue(key, out strr))
-	        return (string) strr;
+	    object value;
+	    if (dict.TryGetValue(key, out value))
+	        return (string) value;
 	    else
         return string.Empty;
 	}
@@ -318,22 +318,22 @@ public class mFacebook : MonoBehaviour {
 	/// </summary>
 	public static void SetScores () {
 	    if (FB.IsLoggedIn) {
-		    var score1 = new Dictionary<string, string> ();
+		    var formData = new Dictionary<string, string> ();
 		    string bestStep = PlayData.GetBestStep().ToString();
-		    score1 ["score"] = bestStep;
+		    formData ["score"] = bestStep;
 		    FB.API ("/me/scores", HttpMethod.POST, delegate(IGraphResult result) {
-		    }, score1);
+		    }, formData);
 		}
 	}
 
 
 	public static void SetScores (int _value) {
 	    if (FB.IsLoggedIn) {
-		    var score1 = new Dictionary<string, string> ();
+		    var formData = new Dictionary<string, string> ();
 		    string bestStep = _value.ToString();
-		    score1 ["score"] = bestStep;
+		    formData ["score"] = bestStep;
 		    FB.API ("/me/scores", HttpMethod.POST, delegate(IGraphResult result) {
-		    }, score1);
+		    }, formData);
 		}
 	}
 }

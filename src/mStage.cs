@@ -262,8 +262,8 @@ public class mStage : MonoBehaviour
             {
                 // 하나의 레벨
                 mLevel lvl_mLevel = level.Levels[j].GetComponent<mLevel>();
-                int nn = lvl_mLevel.Tiles.GetLength(0);
-                for (int k = 0; k < nn; k++)
+                int tileCount = lvl_mLevel.Tiles.GetLength(0);
+                for (int k = 0; k < tileCount; k++)
                 {
                     // mTile의 SetPlate에다 넣음.
                     lvl_mLevel.Tiles[k].GetComponent<mTile>().SetPlate(new GameObject[] { BasicPlate, TurnPlate });
@@ -769,13 +769,13 @@ public class mStage : MonoBehaviour
         {
             if (Tiles[i] != null)
             {
-                int _s = Tiles[i].GetComponent<mTile>().Step;
+                int tileStep = Tiles[i].GetComponent<mTile>().Step;
                 for (int j = 0; j < mFacebook.Friends.Count; j++)
                 {
-                    if (_s == mFacebook.Friends[j].BestStep && (!GeneratedFriendStep.Contains(_s)))
+                    if (tileStep == mFacebook.Friends[j].BestStep && (!GeneratedFriendStep.Contains(tileStep)))
                     {
                         Tiles[i].SendMessage("MakeFriend", mFacebook.Friends[j]);
-                        GeneratedFriendStep.Add(_s);
+                        GeneratedFriendStep.Add(tileStep);
                     }
                 }
             }
